@@ -33,6 +33,7 @@ namespace MultiprojectTimer
         private int labelcount = 0;
 
         BufferedGraphics gbuf;
+        Graphics gtarget;
 
         public void ResetStartTime(DateTime t)
         {
@@ -46,7 +47,8 @@ namespace MultiprojectTimer
             {
                 // The buffer is square, Height by Height, because the pie is drawn in that square
                 // left of the label; it is rebuilt lazily after a resize clears it.
-                gbuf = BufferedGraphicsManager.Current.Allocate(CreateGraphics(), new Rectangle(0, 0, Height, Height));
+                gtarget = CreateGraphics();
+                gbuf = BufferedGraphicsManager.Current.Allocate(gtarget, new Rectangle(0, 0, Height, Height));
                 gbuf.Graphics.Clear(BackColor);
             }
 
@@ -92,7 +94,9 @@ namespace MultiprojectTimer
             // The label sits just right of the square pie area and is roughly centred vertically.
             eTime.Top = Height / 2 - 8;
             eTime.Left = Height;
-            // Dropping the buffer forces a new one sized to the new Height on the next tick.
+            // Disposing and dropping the buffer and its target forces new ones sized to the new
+            // Height on the next tick.
+            if (gbuf != null) { gbuf.Dispose(); gtarget.Dispose(); }
             gbuf = null;
         }
 
@@ -106,6 +110,7 @@ namespace MultiprojectTimer
             {
                 components.Dispose();
             }
+            if (disposing && gbuf != null) { gbuf.Dispose(); gtarget.Dispose(); }
             base.Dispose(disposing);
         }
 
