@@ -25,7 +25,7 @@ namespace MultiprojectTimer
         /// </summary>
         /// <param name="ts">ts</param>
         /// <returns>string</returns>
-        public static string MinutesToHMS(TimeSpan ts)
+        public static string TimeSpanToHMS(TimeSpan ts)
         {
             return (int)Math.Floor(ts.TotalHours) + ":" + ts.Minutes.ToString("D2") + ":" + ts.Seconds.ToString("D2");
         }

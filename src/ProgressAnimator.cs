@@ -85,7 +85,7 @@ namespace MultiprojectTimer
             if (++labelcount > REDOLABELCOUNT)
             {
                 labelcount = 0;
-                eTime.Text = Lib.MinutesToHMS(DateTime.Now.Subtract(startedAt));
+                eTime.Text = Lib.TimeSpanToHMS(DateTime.Now.Subtract(startedAt));
             }
         }
 
