@@ -68,9 +68,9 @@ namespace MultiprojectTimer
                     minutes += lr.Minutes;
                 }
 
-                ListViewItem list = new ListViewItem(new string[] { task.Name, Lib.MinutesToHM(minutes), Lib.MinutesToH(minutes) });
-                list.Tag = task;
-                eTasks.Items.Add(list);
+                ListViewItem item = new ListViewItem(new string[] { task.Name, Lib.MinutesToHM(minutes), Lib.MinutesToH(minutes) });
+                item.Tag = task;
+                eTasks.Items.Add(item);
                 eProject.Items.Add(task.Name);
             }
             eProject.Text = name;

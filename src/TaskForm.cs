@@ -73,11 +73,11 @@ namespace MultiprojectTimer
             // sorted by StartedAt, so the list shows sessions in time order.
             foreach(TimerDataSet.LogRow lr in dr)
             {
-                ListViewItem list = new ListViewItem(new string[]{lr.StartedAt.ToString(), Lib.MinutesToHM(lr.Minutes)});
+                ListViewItem item = new ListViewItem(new string[]{lr.StartedAt.ToString(), Lib.MinutesToHM(lr.Minutes)});
                 // The row is stored in Tag so Edit and Delete act on the dataset row directly
                 // rather than on the displayed text.
-                list.Tag = lr;
-                eLog.Items.Add(list);
+                item.Tag = lr;
+                eLog.Items.Add(item);
             }
         }
 
