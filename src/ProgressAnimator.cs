@@ -19,9 +19,9 @@ namespace MultiprojectTimer
         private const int COLORDELTA = 12;
         private const int DEGDELTA = 10;
         private const int MINCOLOR = 5;
-        private int red = 5;
-        private int green = 5;
-        private int blue = 5;
+        private int red = MINCOLOR;
+        private int green = MINCOLOR;
+        private int blue = MINCOLOR;
         private int redD = 3;
         private int blueD = 5;
         private int greenD = 7;
