@@ -19,7 +19,7 @@ namespace MultiprojectTimer
 
             if (!createdNew)
             {
-                System.Windows.Forms.MessageBox.Show("The timer is already running.", "Multiproject Timer");
+                MessageBox.Show("The timer is already running.", "Multiproject Timer");
                 return;
             }
 
